@@ -115,7 +115,7 @@ public class RopeTensionOpt : MonoBehaviour
     Info Compute(int start, int end, Vector3[] particles)
     {
         bool firstIntersect = false;
-        for (int first = start + 1; first < end; first++)
+        for (int first = start + 1; first <= end; first++)
         {
 
             Vector3 firstParticle = particles[first];
@@ -135,7 +135,7 @@ public class RopeTensionOpt : MonoBehaviour
                 return new Info(false, true);
             }
 
-            for (int second = first + 2; second < end; second++)
+            for (int second = first + 2; second <= end; second++)
             {
                 Vector3 secondParticle = particles[second];
                 Vector3 secondPrevious = particles[second - 1];
