@@ -230,7 +230,10 @@ namespace UnityEngine
             if (awoken)
             {
                 Send("OnDisable");
-                Host.coroutines.RemoveAll(c => c.owner == this && (c.done = true));
+                foreach (var coroutine in Host.coroutines.Where(c => c.owner == this))
+                {
+                    coroutine.done = true;
+                }
             }
         }
 
