@@ -176,7 +176,7 @@ public static class Game
         var checks = new object[] { "obiRope", rope, "safeZone", safeZone, "winConditions", winConditions };
         if (level == 1)
         {
-            Add<RopeTensionOpt>(ropeObject, checks.Concat(new object[] { "timeSteps", 2 }).ToArray());
+            Add<RopeTensionOpt>(ropeObject, checks);
         }
         else
         {

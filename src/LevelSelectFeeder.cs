@@ -87,7 +87,7 @@ public class LevelSelectFeeder : MonoBehaviour
             StartTransition(1);
         }
 
-        if (Input.GetButton("Submit"))
+        if (Input.GetButtonDown("Submit"))
         {
             var sceneName = _levelData.SceneData[_currentLevelPosition].SceneName;
 

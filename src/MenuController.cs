@@ -84,11 +84,10 @@ public class MenuController : MonoBehaviour
 
     IEnumerator FadeOut(CanvasGroup canvasGroup)
     {
-        // Both fades use _fadeInDurection; _fadeOutDuration is not read.
-        float timer = _fadeInDurection;
+        float timer = _fadeOutDuration;
         while (timer > 0)
         {
-            canvasGroup.alpha = timer / _fadeInDurection;
+            canvasGroup.alpha = timer / _fadeOutDuration;
             timer -= Time.deltaTime;
             yield return new WaitForEndOfFrame();
         }

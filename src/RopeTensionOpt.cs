@@ -78,8 +78,8 @@ public class RopeTensionOpt : MonoBehaviour
                
                 int start = lastStep;
                 // Slices share their end particle with the next slice's start, so no segment is
-                // missed. Segment pairs that lie in different slices are never tested against each
-                // other.
+                // missed. Each segment of the slice is tested against every later segment of the
+                // rope.
                 int end = lastStep + step;
                 if (end > particles.Length - 1)
                 {
@@ -135,7 +135,7 @@ public class RopeTensionOpt : MonoBehaviour
                 return new Info(false, true);
             }
 
-            for (int second = first + 2; second <= end; second++)
+            for (int second = first + 2; second < particles.Length; second++)
             {
                 Vector3 secondParticle = particles[second];
                 Vector3 secondPrevious = particles[second - 1];

@@ -102,6 +102,8 @@ public class UpdateInfo : MonoBehaviour
                 {
                     FadeManager.Instance.LoadScene(levelData.SceneData[levelData.CurrentProgressionSceneIndex].SceneName);
                 }
+                // Stops here, so a second Submit during the fade does not advance the progression again.
+                yield break;
             }
 
             if (Input.GetButtonUp("Cancel"))

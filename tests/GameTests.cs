@@ -201,7 +201,12 @@ public class GameTests
         Assert.True(Shown("youWin"));
         Game.Play(Outside);
         Assert.False(Conditions.isInEndZone);
-        Game.Play("Submit");
+        // Submit pressed again during the fade does not skip a level.
+        var submit = new Dictionary<string, float> { ["Submit"] = 1 };
+        Host.RunFrame(submit);
+        Frames(1);
+        Host.RunFrame(submit);
+        Game.Play("");
         Assert.Equal("Level2", SceneName);
         Assert.Equal(1, Game.levelData.CurrentProgressionSceneIndex);
 

@@ -177,6 +177,11 @@ namespace UnityEngine
             return GetAxis(buttonName) != 0;
         }
 
+        public static bool GetButtonDown(string buttonName)
+        {
+            return GetButton(buttonName) && previous.GetValueOrDefault(buttonName) == 0;
+        }
+
         public static bool GetButtonUp(string buttonName)
         {
             return !GetButton(buttonName) && previous.GetValueOrDefault(buttonName) != 0;
