@@ -47,7 +47,7 @@ public class LevelSelectFeeder : MonoBehaviour
         PopulateView();
         _currentLevelPosition = RetrieveCurrentLevelPosition();
         // This highlights item 0 even if the saved level position is not 0.
-        _levelSelectItems[0].GetComponent<LevelSelectItemController>().ShowHightlight();
+        _levelSelectItems[0].GetComponent<LevelSelectItemController>().ShowHighlight();
 
     }
 
@@ -112,26 +112,26 @@ public class LevelSelectFeeder : MonoBehaviour
     private IEnumerator StartTransitionCor(float direction)
     {
         float transitionDistance = _iconWidth + _itemSpacing;
-        float _currentTransitionDistance = transitionDistance;
+        float currentTransitionDistance = transitionDistance;
         _inTransition = true;
 
         // The position has already been updated, so subtracting the direction gives the item being
         // left.
         _levelSelectItems[_currentLevelPosition - (int)direction].GetComponent<LevelSelectItemController>().HideHighlight();
 
-        while (_currentTransitionDistance > 0)
+        while (currentTransitionDistance > 0)
         {
             float distance = (_iconWidth + _itemSpacing) * _transitionSpeed * direction * Time.deltaTime;
             //to make sure the transitions are not too long
-            if (_currentTransitionDistance < Mathf.Abs(distance))
+            if (currentTransitionDistance < Mathf.Abs(distance))
             {
-                distance = _currentTransitionDistance * direction;
+                distance = currentTransitionDistance * direction;
             }
-            _currentTransitionDistance -= Mathf.Abs(distance);
+            currentTransitionDistance -= Mathf.Abs(distance);
             ResetSelectionItems(distance);
             yield return new WaitForEndOfFrame();
         }
-        _levelSelectItems[_currentLevelPosition].GetComponent<LevelSelectItemController>().ShowHightlight();
+        _levelSelectItems[_currentLevelPosition].GetComponent<LevelSelectItemController>().ShowHighlight();
         yield return new WaitForSeconds(0.2f);
         _inTransition = false;
     }

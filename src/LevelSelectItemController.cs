@@ -15,7 +15,7 @@ public class LevelSelectItemController : MonoBehaviour
     [SerializeField]
     private Text _text;
 
-    public void ShowHightlight()
+    public void ShowHighlight()
     {
         _highlight.SetActive(true);
     }

@@ -12,10 +12,10 @@ public class RopeTensionOpt : MonoBehaviour
     {
         public bool isIntersecting;
         public bool isTearing;
-        public Info(bool a, bool b)
+        public Info(bool isIntersecting, bool isTearing)
         {
-            isIntersecting = a;
-            isTearing = b;
+            this.isIntersecting = isIntersecting;
+            this.isTearing = isTearing;
         }
     }
 

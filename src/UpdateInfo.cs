@@ -28,10 +28,10 @@ public class UpdateInfo : MonoBehaviour
     public string mainMenu = "MainMenu";
     public void Start()
     {
-        StartCoroutine(UpdateZaInfo());
+        StartCoroutine(UpdateInfoCor());
 
     }
-    public IEnumerator UpdateZaInfo()
+    public IEnumerator UpdateInfoCor()
     {
         while (true)
         {
