@@ -18,8 +18,7 @@ public class GrassGenerator : MonoBehaviour
 
     GameObject GenerateGrassPatch(int index)
     {
-        GameObject grassArea = Instantiate(_grassPrefabs[index]);
-        return grassArea;
+        return Instantiate(_grassPrefabs[index]);
     }
 
     public void GenerateGrass()

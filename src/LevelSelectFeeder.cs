@@ -121,7 +121,7 @@ public class LevelSelectFeeder : MonoBehaviour
 
         while (currentTransitionDistance > 0)
         {
-            float distance = (_iconWidth + _itemSpacing) * _transitionSpeed * direction * Time.deltaTime;
+            float distance = transitionDistance * _transitionSpeed * direction * Time.deltaTime;
             //to make sure the transitions are not too long
             if (currentTransitionDistance < Mathf.Abs(distance))
             {

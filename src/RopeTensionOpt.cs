@@ -65,14 +65,12 @@ public class RopeTensionOpt : MonoBehaviour
             Info info = new Info(false, false);
             // For example, 25 particles and 10 steps give a slice width of 2. With fewer particles
             // than steps, the width is clamped to 1.
-            int step = (int)particles.Length / timeSteps;
+            int step = particles.Length / timeSteps;
             if (step < 1)
             {
                 step = 1;
             }
-            int lastStep = 0; 
-            
-            lastStep = 0;
+            int lastStep = 0;
             while (lastStep < particles.Length - 1)
             {
                
